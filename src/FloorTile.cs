@@ -28,6 +28,7 @@ public class FloorTile : SuperBehavior {
 	void OnUnitDied(NotificationCenter.Notification n) {
 		var unit = n.data["unit"] as Unit;
 		if (CurrentObject == unit.gameObject) {
+			CurrentObject = null;
 		}
 	}
 

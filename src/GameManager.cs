@@ -306,7 +306,10 @@ public class GameManager : SuperBehavior
 	private void OnHealAll(NotificationCenter.Notification n) {
 		int amount = (n.data["amount"] as int?).Value;
 		foreach (Hero hero in Heroes) {
-			hero.Heal(amount);
+			// A dead hero stays in the party list, but is not brought back to life.
+			if (hero.IsAlive) {
+				hero.Heal(amount);
+			}
 		}
 	}
 	

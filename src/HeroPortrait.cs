@@ -67,12 +67,12 @@ public class HeroPortrait : Portrait
 	{ 
 		// A second tap deselects and posts a separate deselect event.
 		IsSelected = !IsSelected;
+		UpdateUI();
 		if (IsSelected) {
 			Utility.SendEventWithData(Constants.EVENT_HERO_SELECTED, "hero", Hero);
 		} else {
 			Utility.SendEventWithData(Constants.EVENT_SELECTED_HERO_DESELECTED, "hero", Hero);
 		}
-		UpdateUI();
 	}
 	
 	// Update is called once per frame
