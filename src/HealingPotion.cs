@@ -9,6 +9,7 @@ public class HealingPotion : Item {
 		// Text is fixed at 5 and does not follow HealAmount.
 		Info = "Heals 5 Life";
 		SpriteName = "item_healing_potion";
+		FinishStart();
 	}
 
 	/// <summary>

@@ -8,6 +8,7 @@ public class ItemArmor : Item {
 		Name = "Armor";
 		Info = "Raises max armor by " + ArmorAmount + ".";
 		SpriteName = "item_armor";
+		FinishStart();
 	}
 
 	/// <summary>

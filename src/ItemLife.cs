@@ -8,6 +8,7 @@ public class ItemLife : Item {
 		Name = "Life Medallion";
 		Info = "Raises max Life by " + LifeAmount + ".";
 		SpriteName = "item_life";
+		FinishStart();
 	}
 
 	/// <summary>

@@ -8,6 +8,7 @@ public class ItemWeapon : Item {
 		Name = "Weapon";
 		Info = "Raises damage by " + DamageAmount + ".";
 		SpriteName = "item_weapon";
+		FinishStart();
 	}
 
 	/// <summary>

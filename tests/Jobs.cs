@@ -169,6 +169,8 @@ public class Jobs {
 			FloorTile tile = Play.EmptyTile(game);
 			tile.AddObject((GameObject)Object.Instantiate(prefab));
 			items.Add(tile.CurrentObject.GetComponent<Item>());
+			Play.Run(0.1f);
+			Assert.False(items.Last().gameObject.activeSelf);
 			Play.Tap(tile);
 		}
 		Play.Tap(items[0]);
