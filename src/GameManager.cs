@@ -244,13 +244,13 @@ public class GameManager : SuperBehavior
 	}
 	
 	/// <summary>
-	/// This expects four fireballs and four heroes, one pair per portrait. Each fireball hits its
-	/// hero after a 0.8 s delay plus 0.75 s flight.
+	/// One fireball flies at each party hero, one pair per portrait. Each fireball hits its hero
+	/// after a 0.8 s delay plus 0.75 s flight.
 	/// </summary>
 	private void OnDragonFlame(NotificationCenter.Notification n) {
 		List<GameObject> fireballs = n.data["fireballs"] as List<GameObject>;
 		int damage = (n.data["damage"] as int?).Value;
-		for (int i = 0 ; i < 4 ; i ++) {
+		for (int i = 0 ; i < Heroes.Count ; i ++) {
 			// This is copied so each OnComplete closure uses its own hero and fireball.
 			int localI = i;
 			Vector3 target = HeroPortraits[localI].gameObject.transform.position;

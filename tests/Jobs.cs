@@ -222,6 +222,17 @@ public class Jobs {
 		Assert.Equal(score + "", game.VictoryScore.text);
 		Play.Tap(game.VictoryContinue);
 		Assert.NotEmpty(Object.FindObjectsOfType<LoadGameOnTap>());
+		game = Play.Game("Warrior", "Knight", "Cleric", "Bard");
+		Play.Hero(game, "Bard").CurrentLife = 0;
+		Play.Run(1);
+		Play.Tap(game.TownButton);
+		game.CurrentDepth = 8;
+		Play.TakeStairs(game);
+		dragon = Play.All<Dragon>(game)[0];
+		health = game.Heroes.Select(h => h.CurrentLife + h.CurrentArmor - dragon.fireDamage).ToList();
+		Play.Tap(Play.TileOf(game, dragon));
+		Assert.Equal(3, health.Count);
+		Assert.Equal(health, game.Heroes.Select(h => h.CurrentLife + h.CurrentArmor));
 	}
 
 	[Fact]
