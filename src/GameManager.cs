@@ -537,6 +537,11 @@ public class GameManager : SuperBehavior
 			AudioSource.PlayClipAtPoint(PrefabManager.Instance.SoundBattle, Camera.main.transform.position);
 			HOTween.To(CombatEnemySprite.gameObject.transform, 0.3f, new TweenParms().Prop("position", new Vector3(-40,0,0), true).OnComplete(delegate() {
 				HOTween.To(CombatEnemySprite.gameObject.transform, 0.1f, new TweenParms().Prop("position", new Vector3(40,0,0), true).OnComplete(delegate() {
+					// Combat left while the blows were shown calls the exchange off.
+					if (CurrentMonster == null || SelectedHero == null) {
+						CurrentState = Constants.STATE_DEFAULT;
+						return;
+					}
 
 					Unit toDamage = SelectedHero;
 					// A monster may redirect its counterattack away from the selected hero.

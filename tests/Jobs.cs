@@ -113,6 +113,9 @@ public class Jobs {
 		Assert.Equal(warrior.CurrentArmor + "", game.HeroPortraitForHero(warrior).ArmorText.text);
 		Assert.Contains("-" + (goblin.MaxLife - goblin.CurrentLife), Play.Floating());
 		Assert.Contains("-" + goblin.BaseDamage, Play.Floating());
+		Play.Tap(game.FightButton, 0.1f);
+		Play.Tap(game.CombatCloseButton);
+		Assert.Equal(Constants.STATE_DEFAULT, game.CurrentState);
 	}
 
 	[Fact]
