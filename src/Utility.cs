@@ -112,10 +112,7 @@ public class Utility {
 	/// Returns min to min+max-1. Damage(2, 5) gives 2 through 6.
 	/// </summary>
 	public static int Damage(int min, int max) {
-		
-		// there's certainly a better way to do this than creating a new Random
-		// every time this function is called, but this seems to work
-		return new System.Random().Next(max) + min;
+		return Random.Range(min, min + max);
 	}
 	
 	/// <summary>
