@@ -70,11 +70,11 @@ public class FloorTile : SuperBehavior {
 	}
 
 	public void AddDoodad(string spriteName) {
-		GameObject liz2 = Instantiate(PrefabManager.Instance.DoodadSprite) as GameObject;
-		tk2dSprite liztk2d = liz2.GetComponent<tk2dSprite>();
-		liztk2d.spriteId = liztk2d.GetSpriteIdByName(spriteName);
-		liz2.GetComponent<SuperBehavior>().PutInFrontOf(this);
-		liz2.transform.parent = this.gameObject.transform;
+		GameObject doodad = Instantiate(PrefabManager.Instance.DoodadSprite) as GameObject;
+		tk2dSprite doodadSprite = doodad.GetComponent<tk2dSprite>();
+		doodadSprite.spriteId = doodadSprite.GetSpriteIdByName(spriteName);
+		doodad.GetComponent<SuperBehavior>().PutInFrontOf(this);
+		doodad.transform.parent = this.gameObject.transform;
 	}
 
 	/// <summary>
