@@ -10,15 +10,15 @@ public class SCT : SuperBehavior
 	// Use this for initialization
 	void Start () {
 		// Message must be set right after Instantiate, before Start runs on the next frame.
-		base.gameObject.GetComponent<tk2dTextMesh>().text = Message;
-		base.gameObject.GetComponent<tk2dTextMesh>().Commit();
+		this.gameObject.GetComponent<tk2dTextMesh>().text = Message;
+		this.gameObject.GetComponent<tk2dTextMesh>().Commit();
 		
 		// A relative tween drifts the text up 50 units over one second, then the object destroys
 		// itself.
-		HOTween.To(base.gameObject.transform, 1.0f, new TweenParms()
+		HOTween.To(this.gameObject.transform, 1.0f, new TweenParms()
 			.Prop("position", new Vector3(0, 50, 0), true)
 			.OnComplete(delegate() {
-				Object.Destroy(base.gameObject);
+				Object.Destroy(this.gameObject);
 			}));
 	}
 	

@@ -125,7 +125,7 @@ public class Utility {
 			_go.name = "__ignore";
 		}
 		
-		Holoville.HOTween.HOTween.To(_go.transform, 0.0f, new TweenParms()
+		HOTween.To(_go.transform, 0.0f, new TweenParms()
 			.Prop("position", new Vector3(0f, 0f, 0f))
 			.Delay(amount)
 			.OnComplete(delegate() {
