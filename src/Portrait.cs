@@ -38,9 +38,8 @@ public class Portrait : SuperBehavior
 		
 		// This throws if "amount" is missing or not an int.
 		int _amt = (n.data["amount"] as int?).Value;
-		GameObject _p = PrefabManager.Instance.LifeSCT;
-		GameObject _s = Object.Instantiate(_p) as GameObject;
-		SCT _sct = _s.GetComponent<SCT>();
+		GameObject _go = Object.Instantiate(PrefabManager.Instance.LifeSCT) as GameObject;
+		SCT _sct = _go.GetComponent<SCT>();
 		_sct.Message = "+" + _amt;
 		
 		// Healing numbers float 40 units right of the portrait and are not parented to it.
@@ -74,11 +73,11 @@ public class Portrait : SuperBehavior
 		
 		// get the amount and find out if the damage was to armor or life
 		int _amt = (n.data["amount"] as int?).Value;
-		string _s = n.data["type"] as string;
+		string _type = n.data["type"] as string;
 		GameObject _p = PrefabManager.Instance.LifeSCT;
 		float _y = 30;
 		// Armor hits float higher (80) than life hits (30), so both numbers stay readable.
-		if (_s.Equals(Constants.DAMAGE_TYPE_ARMOR)) {
+		if (_type.Equals(Constants.DAMAGE_TYPE_ARMOR)) {
 			_p = PrefabManager.Instance.ArmorSCT;
 			_y = 80;
 		}
