@@ -207,11 +207,11 @@ public class Unit : Entity {
 	/// Adds the ability's current bonus on each call, so it can change with board state.
 	/// </summary>
 	public int GetDamage () {
-		var extraDamage = BaseDamage;
+		var damage = BaseDamage;
 		if (CurrentAbility != null) {
-			extraDamage += CurrentAbility.GetExtraDamage();
+			damage += CurrentAbility.GetExtraDamage();
 		}
 
-		return extraDamage;
+		return damage;
 	}
 }
