@@ -514,10 +514,10 @@ public class GameManager : SuperBehavior
 			SCTPrefab = PrefabManager.Instance.ArmorSCT;
 			yOffset = 80;
 		}
-		SCT lifeSCT = ((GameObject)Instantiate(SCTPrefab)).GetComponent<SCT>();
-		lifeSCT.Message = -1 * amount + string.Empty;
-		lifeSCT.PutInFrontOf(o, 20, yOffset, 15);
-		lifeSCT.transform.parent = gameObject.transform;
+		SCT damageSCT = ((GameObject)Instantiate(SCTPrefab)).GetComponent<SCT>();
+		damageSCT.Message = -1 * amount + string.Empty;
+		damageSCT.PutInFrontOf(o, 20, yOffset, 15);
+		damageSCT.transform.parent = gameObject.transform;
 	}
 	
 	/// <summary>
@@ -797,8 +797,7 @@ public class GameManager : SuperBehavior
 	private GameObject MonsterWithLevel(int level) {
 		List<GameObject> monstersWithLevel = AllMonsterPrefabs.Where(o=>o.GetComponent<Monster>().Level == level).ToList<GameObject>();
 		GameObject o = monstersWithLevel[UnityEngine.Random.Range(0, monstersWithLevel.Count)];
-		GameObject monster = (GameObject)Instantiate(o);
-		return monster;
+		return (GameObject)Instantiate(o);
 	}
 	
 	/// <summary>
